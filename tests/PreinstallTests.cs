@@ -40,6 +40,7 @@ namespace Install.Tests
             File.Delete(Marker);
             InstallUtil("");
             Assert.False(File.Exists(Marker));
+            InstallUtil("/uninstall ");
         }
 
         [Fact]
