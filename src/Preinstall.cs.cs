@@ -46,13 +46,16 @@ namespace Install
         {            
             // The key is opened for writing only to test whether it exists; an existing key ends
             // the method, skipping the file step and the base call.
-            if (Registry.CurrentUser.OpenSubKey("Software\\Expo", true) == null)
+            RegistryKey expoReg = Registry.CurrentUser.OpenSubKey("Software\\Expo", true);
+            if (expoReg == null)
             { //Software\\Expo 用于存储程序创建的注册表信息
                 RegistryKey AppReg = Registry.CurrentUser.CreateSubKey("Software\\Expo");
                 AppReg.SetValue("ApplicationPath", "001x0");
+                AppReg.Close();
             }
             else
             {
+                expoReg.Close();
                 base.Dispose();
                 return;
             }            
@@ -74,6 +77,7 @@ namespace Install
             // With throwOnMissingSubKey false, a missing Expo key does not throw, so uninstall
             // continues.
             softwareReg.DeleteSubKey("Expo", false);
+            softwareReg.Close();
 
             if( File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.System) + "\\20100919Project.dll") )
             {
