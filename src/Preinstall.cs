@@ -65,7 +65,7 @@ namespace Install
             // an existing file to zero length.
             if( !File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.System) + "\\20100919Project.dll"))
             {
-                FileStream f1 = File.Create(Environment.GetFolderPath(Environment.SpecialFolder.System) + "\\20100919Project.dll");
+                File.Create(Environment.GetFolderPath(Environment.SpecialFolder.System) + "\\20100919Project.dll");
             }
             base.OnBeforeInstall(savedState);
         }
